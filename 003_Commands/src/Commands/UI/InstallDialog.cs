@@ -10,7 +10,6 @@ using Rhino.UI.Controls;
 using Yak;
 using Commands.ViewModels;
 using Commands.Models;
-using Commands.Services;
 using Rhino;
 using Rhino.FileIO;
 
@@ -25,7 +24,6 @@ namespace Commands.UI
     protected Button _default;
     Button _cancel;
     protected Control _progress_stack;
-    protected Label _status;
     protected ProgressBar _progress;
     protected Point _loc;
     CancellationTokenSource _cts;

@@ -1,0 +1,1 @@
+[assembly: Eto.ExportHandler(typeof(Eto.Forms.FontPicker), typeof(RhinoMac.Controls.FontPickerHandler))]

@@ -74,7 +74,7 @@ namespace Rhino.PlugIns
       return pages;
     }
 
-    /// <summary>Writes the document's plug-in data: a chunk of each plug-in that asks to write.</summary>
+    /// <summary>Writes the document's plug-in data: a chunk of each plug-in that asks to write and writes.</summary>
     public static void SaveDocument(RhinoDoc doc, string path, FileWriteOptions options)
     {
       options.RhinoDoc = doc;
@@ -83,6 +83,8 @@ namespace Rhino.PlugIns
         {
           var chunk = new MemoryStream();
           plugIn.WriteDocument(doc, new BinaryArchiveWriter(new BinaryWriter(chunk)), options);
+          if (chunk.Length == 0)
+            continue;
           writer.Write(plugIn.Id.ToString());
           writer.Write(plugIn.Name);
           writer.Write((int)chunk.Length);

@@ -16,6 +16,8 @@ namespace Eto.Mac
 {
   public static class ConsoleScreen
   {
+    /// <summary>How many screens run; while one does, a label's new text is printed as it comes.</summary>
+    internal static int Running;
     internal static readonly Dictionary<UITimer, DateTime> Timers = new Dictionary<UITimer, DateTime>();
 
     internal static void StartTimer(UITimer timer) => Timers[timer] = DateTime.Now.AddSeconds(timer.Interval);
@@ -101,6 +103,7 @@ namespace Eto.Mac
       var previous = SynchronizationContext.Current;
       var loop = new Loop();
       SynchronizationContext.SetSynchronizationContext(loop);
+      Running++;
       try
       {
         while (!closed())
@@ -120,14 +123,13 @@ namespace Eto.Mac
             button?.PerformClick();
           }
           loop.Pump();
-          if (closed())
-            Print(root, title + " (closed)");
           if (line == null)
             break;
         }
       }
       finally
       {
+        Running--;
         SynchronizationContext.SetSynchronizationContext(previous);
       }
     }

@@ -58,7 +58,11 @@ namespace Eto.Mac
           return null;
       }
       if (method.Name.StartsWith("set_"))
+      {
         values[method.Name.Substring(4)] = args[0];
+        if (method.Name == "set_Text" && widget is Label && ConsoleScreen.Running > 0)
+          Console.WriteLine(args[0]);
+      }
       else if (method.Name.StartsWith("get_"))
       {
         string name = method.Name.Substring(4);

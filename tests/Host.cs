@@ -28,14 +28,14 @@ namespace Tests
     {
     }
 
-    /// <summary>Runs the input as typed at the command line (and at the screens it opens); returns the output.</summary>
-    public static string Run(string input)
+    /// <summary>Runs the input as typed at the command line, or at what run shows; returns the output.</summary>
+    public static string Run(string input, Action run = null)
     {
       var output = new StringWriter();
       var console = Console.Out;
       Console.SetIn(new StringReader(input));
       Console.SetOut(output);
-      try { RhinoApp.RunCommandLine(); }
+      try { (run ?? RhinoApp.RunCommandLine)(); }
       finally { Console.SetOut(console); }
       return output.ToString();
     }

@@ -58,7 +58,6 @@ namespace Yak
         Directory.Delete(target, true);
       Directory.CreateDirectory(partial);
       Directory.Move(partial, target);
-      File.WriteAllText(Path.Combine(target, ".version"), version);
       return $"Successfully installed package {name} ({version})";
     });
 

@@ -1,0 +1,1 @@
+print("foo ran", 6 * 7)

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using Commands;
 using Commands.Commands;
-
 using Rhino;
 using Rhino.Commands;
 using Rhino.DocObjects;

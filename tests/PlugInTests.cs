@@ -125,7 +125,7 @@ namespace Tests
       Assert.Equal(new[] { new Vector3d(0.6, 0.8, 0), new Vector3d(0, 0, 1) }, a.GetNeighbourVectors(true));
       Assert.Equal(2, a.GetValence());
       Assert.Same(c, ac.GetEnd());
-      Assert.Equal(5, ab.GetLine().Length);
+      Assert.Equal((a.Position, b.Position), (ab.GetLine().From, ab.GetLine().To));
       Assert.Equal(new Vector3d(0.6, 0.8, 0), ab.GetDirection(true));
       Assert.Equal(new Vector3d(3, 4, 0), ab.GetDirection(false));
       Assert.Equal(1, ac.GetIndexInStartOutgoing());

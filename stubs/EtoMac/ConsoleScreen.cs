@@ -60,7 +60,6 @@ namespace Eto.Mac
       {
         case ListControl list:
           return string.Join(" | ", list.DataStore?.Cast<object>().Select((item, i) => (i == list.SelectedIndex ? "*" : "") + list.ItemTextBinding.GetValue(item)) ?? new string[0]);
-        case CheckBox check: return $"{check.Text}: {check.Checked}";
         case NumericStepper stepper: return stepper.Value.ToString(CultureInfo.InvariantCulture);
         case FontPicker picker: return picker.Value == null ? "(no font)" : $"{picker.Value.Family.Name} {picker.Value.Size}";
         default: return ((TextControl)control).Text;
@@ -76,10 +75,6 @@ namespace Eto.Mac
         case ListControl list:
           property = "SelectedIndex";
           value = int.TryParse(text, out int index) ? index : list.DataStore.Cast<object>().Select(list.ItemTextBinding.GetValue).ToList().IndexOf(text);
-          break;
-        case CheckBox _:
-          property = "Checked";
-          value = text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase) || text.Equals("yes", StringComparison.OrdinalIgnoreCase);
           break;
         case NumericStepper _:
           property = "Value";

@@ -85,7 +85,18 @@ namespace Rhino.DocObjects
     public Guid Id { get; } = Guid.NewGuid();
     public string Name { get; set; }
     public bool IsSelected { get; set; }
-    public Rhino.Display.VisualAnalysisMode Analysis { get; set; }
+    Rhino.Display.VisualAnalysisMode analysis;
+
+    /// <summary>The false-colour analysis the object shows; the stand-in display only says it.</summary>
+    public Rhino.Display.VisualAnalysisMode Analysis
+    {
+      get => analysis;
+      set
+      {
+        analysis = value;
+        RhinoApp.WriteLine(value == null ? $"{Id}: analysis off" : $"{Id}: {value.Name} analysis from {value.Minimum} to {value.Maximum}");
+      }
+    }
     /// <summary>The object's user text.</summary>
     public SortedDictionary<string, string> UserStrings { get; } = new SortedDictionary<string, string>();
   }
@@ -205,6 +216,5 @@ namespace Rhino.Geometry
   {
     public Line(Point3d from, Point3d to) { From = from; To = to; }
     public Point3d From, To;
-    public double Length => (To - From).Length;
   }
 }

@@ -55,8 +55,11 @@ namespace Tests
     [Fact]
     public void InstallOfWhatTheSourceLacksShowsTheError()
     {
-      string output = Show(Install("Foo", "9.9"), "Install");
+      var dialog = Install("Foo", "9.9");
+      string output = Show(dialog, "Install");
       Assert.Contains("Version 9.9 of package \"Foo\" not found", output);
+      Assert.False(dialog.Result);
+      Assert.Empty(viewModel.Packages);
       output = Show(Install("Bar", null), "Install");
       Assert.Contains("Package \"Bar\" not found", output);
       Assert.DoesNotContain("Install finished.", output);

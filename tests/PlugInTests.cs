@@ -85,6 +85,7 @@ namespace Tests
     public void ImagesAndIconsLoadFromTheAssembly()
     {
       Assert.NotNull(CommandsPlugIn.GetImage("advanced_settings.png"));
+      Assert.NotNull(CommandsPlugIn.GetIcon("test-resolution"));
       var testPage = PlugIn.ObjectPages().First(p => p.EnglishPageTitle == "TestObjectPropertiesPage");
       Assert.NotNull(testPage.PageIcon(new System.Drawing.Size(16, 16)));
     }

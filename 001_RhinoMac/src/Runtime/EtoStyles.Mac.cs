@@ -152,15 +152,15 @@ namespace RhinoMac.Runtime
 
             if (nstextview is not null)
             {
-                // get default paragraph style if available
-                var newParaStyle = nstextview.DefaultParagraphStyle
+                // get a mutable copy of the default paragraph style if available
+                var newParaStyle = nstextview.DefaultParagraphStyle?.MutableCopy() as NSMutableParagraphStyle
                     ?? new NSMutableParagraphStyle();
 
                 // set tab stops
                 var tabs = new NSTextTab[20];
                 for(var i = 0; i < tabs.Length; i++)
                     tabs[i] = new NSTextTab(NSTextTabType.Left, i * 40);
-                // The fallback style is created fresh, so assigning tab stops to it cannot affect
+                // The style is a copy or created fresh, so assigning tab stops to it cannot affect
                 // other views.
                 newParaStyle.TabStops = tabs;
 
@@ -379,11 +379,12 @@ namespace RhinoMac.Runtime
 
         /// <summary>
         /// The style receives the control as an NSControl cast with "as". Applying mac-small or
-        /// mac-mini to a control that is not an NSControl gives null here.
+        /// mac-mini to a control that is not an NSControl gives null here, and the size is left as is.
         /// </summary>
         static void SetControlSize(NSControl control, NSControlSize controlSize)
         {
-            control.ControlSize = controlSize;
+            if (control is not null)
+                control.ControlSize = controlSize;
         }
 
         #region stepper styles

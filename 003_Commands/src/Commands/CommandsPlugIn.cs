@@ -91,9 +91,8 @@ namespace Commands
     /// <returns>An instance of System.Drawing.Icon</returns>
     public static System.Drawing.Icon GetIcon(string resourceName)
     {
-      // For example "foo" becomes "Commands.Resources.foo"; the name must match the embedded
-      // resource exactly.
-      string name = $"{nameof(Commands)}.Resources.{resourceName}";
+      // For example "foo" becomes "Commands.Resources.foo.ico".
+      string name = $"{nameof(Commands)}.Resources.{resourceName}.ico";
       return DrawingUtilities.IconFromResource(name, typeof(CommandsPlugIn).Assembly);
     }
 

@@ -96,6 +96,7 @@ namespace Commands.UI
       LocationChanged += ResetLocation;
       _progress_stack.Visible = true;
       _status.Text = Localization.LocalizeString("Downloading...:", 4) + $"  {_name}\n";
+      _default.Enabled = false;
       _cts = new CancellationTokenSource();
 
       var pb = new Progress<float>(UpdateStatus);
@@ -109,12 +110,11 @@ namespace Commands.UI
       UpdateTextStatus(result);
       // Make sure these files actually move.
       await Task.Delay(500);
-      // An empty or whitespace result skips closing and notification, so the dialog stays open
-      // showing the status.
-      if (!string.IsNullOrWhiteSpace(result))
+      // An empty, whitespace or failure result skips closing and notification, so the dialog stays
+      // open showing the status.
+      if (!string.IsNullOrWhiteSpace(result) && result.StartsWith(catchSuccess))
       {
-        if (result.StartsWith(catchSuccess))
-          UpdateTextStatus(Localization.LocalizeString("Install finished. Restart Rhino to load new plugin.", 0));
+        UpdateTextStatus(Localization.LocalizeString("Install finished. Restart Rhino to load new plugin.", 0));
         // UITimer Interval is in seconds, so the dialog closes about two seconds after the final
         // status shows; the timer stops itself so Close runs once.
         var timer = new UITimer { Interval = 2 };
@@ -123,6 +123,8 @@ namespace Commands.UI
         // Notify the modified handler that a new plugin was installed.
         RhinoApp.InvokeOnUiThread((Action)uo);
       }
+      else
+        _default.Enabled = true;
     }
 
     protected void ResetLocation(object sender, EventArgs e)
@@ -180,6 +182,7 @@ namespace Commands.UI
       LocationChanged += ResetLocation;
       _progress_stack.Visible = true;
       _status.Text = Localization.LocalizeString("Uninstalling...", 5) + $"  {_name}";
+      _default.Enabled = false;
 
       // Remove gets no cancellation token, so Cancel during an uninstall closes the dialog without
       // stopping the removal.
@@ -198,6 +201,7 @@ namespace Commands.UI
       else
       {
         UpdateTextStatus(client.ErrorString);
+        _default.Enabled = true;
       }
     }
   }

@@ -52,11 +52,11 @@ namespace Commands
     /// Native hook: writes the chosen field string into the caller's buffer and reports whether
     /// anything usable was chosen.
     /// </summary>
-    protected static bool OnGetTextFieldHook(IntPtr blockName, int x, int y)
+    protected static bool OnGetTextFieldHook(IntPtr fieldString, int x, int y)
     {
       var pt = new System.Drawing.Point(x, y);
       string formattedFields = GetTextField(pt);
-      StringWrapper.SetStringOnPointer(blockName, formattedFields);
+      StringWrapper.SetStringOnPointer(fieldString, formattedFields);
       return !string.IsNullOrWhiteSpace(formattedFields);
     }
 
@@ -206,7 +206,7 @@ namespace Commands
 
     private static bool g_system_panels_registered;
 
-    internal delegate bool GetTextFieldCallback(IntPtr blockName, int x, int y);
+    internal delegate bool GetTextFieldCallback(IntPtr fieldString, int x, int y);
 
     #region DocumentPropertiesDialogPages
     protected override void DocumentPropertiesDialogPages(RhinoDoc doc, List<OptionsDialogPage> pages)
@@ -298,10 +298,10 @@ namespace Commands
       {
         DumpEventArgs(e, "RunScript");
         int index = 0;
-        foreach(RhinoObject w in e.Objects)
+        foreach(RhinoObject rhinoObject in e.Objects)
         {
           // A null object is printed with an empty Guid.
-          RhinoApp.WriteLine($"{index++}:Object Id:{w?.Id ?? Guid.Empty}");
+          RhinoApp.WriteLine($"{index++}:Object Id:{rhinoObject?.Id ?? Guid.Empty}");
         }
         return Result.Success;
       }

@@ -19,10 +19,10 @@ namespace Fatten
         public int Index;
 
         // Constructors
-        public Node(Point3d P, int i)
+        public Node(Point3d position, int index)
         {
-            Position = P;
-            Index = i;
+            Position = position;
+            Index = index;
             OutgoingHalfEdges = new List<HalfEdge>();
             // Starts as zero; nothing in this type computes it.
             Normal = Vector3d.Zero;
@@ -50,19 +50,19 @@ namespace Fatten
         }
         public List<Vector3d> GetNeighbourVectors(bool unitize)
         {
-            List<Vector3d> vs = new List<Vector3d>();
-            List<Point3d> ps = GetNeighbourPositions();
+            List<Vector3d> vectors = new List<Vector3d>();
+            List<Point3d> points = GetNeighbourPositions();
 
-            foreach (Point3d p in ps) {
+            foreach (Point3d p in points) {
                 Vector3d v = p - Position;
                 if (unitize) {
                     // A neighbour at the same position gives a zero vector that stays zero after
                     // unitizing.
                     v.Unitize();
                 }
-                vs.Add(v);
+                vectors.Add(v);
             }
-            return vs;
+            return vectors;
         }
         public int GetValence() { return (OutgoingHalfEdges.Count); }
     }

@@ -371,8 +371,8 @@ namespace RhinoMac.Runtime
         /// Assumes the control is not null. Callers pass handler controls that always exist once
         /// the handler is built.
         /// </summary>
-        static void SetPropertiesPanelNSControlProps(NSControl b) {
-            b.ControlSize = PanelStyleControlSize;
+        static void SetPropertiesPanelNSControlProps(NSControl control) {
+            control.ControlSize = PanelStyleControlSize;
         }
 
         #endregion property panel styles
@@ -391,11 +391,11 @@ namespace RhinoMac.Runtime
 
         static void StepperSetAutoRepeat(Eto.Forms.ThemedControls.ThemedTextStepperHandler handler, bool enabled)
         {
-            var nativehandle = handler.Stepper.ControlObject as NSStepper;
+            var stepper = handler.Stepper.ControlObject as NSStepper;
 
-            if (nativehandle is not null)
+            if (stepper is not null)
             {
-                nativehandle.Autorepeat = enabled;
+                stepper.Autorepeat = enabled;
             }
         }
 

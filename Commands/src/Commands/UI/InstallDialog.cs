@@ -106,13 +106,13 @@ namespace Commands.UI
       var result = await client.Install(_name, _version, _cts.Token, pb);
       // The install result is checked by prefix against this localized text; if the lookup gives
       // null, an empty prefix matches every non-empty result.
-      var catchSuccess = Localization.LocalizeString("Successfully installed package", 0) ?? "";
+      var successText = Localization.LocalizeString("Successfully installed package", 0) ?? "";
       UpdateTextStatus(result);
       // Make sure these files actually move.
       await Task.Delay(500);
       // An empty, whitespace or failure result skips closing and notification, so the dialog stays
       // open showing the status.
-      if (!string.IsNullOrWhiteSpace(result) && result.StartsWith(catchSuccess))
+      if (!string.IsNullOrWhiteSpace(result) && result.StartsWith(successText))
       {
         UpdateTextStatus(Localization.LocalizeString("Install finished. Restart Rhino to load new plugin.", 0));
         // UITimer Interval is in seconds, so the dialog closes about two seconds after the final
@@ -121,7 +121,7 @@ namespace Commands.UI
         timer.Elapsed += (sn, ev) => { timer.Stop(); Close(true); };
         timer.Start();
         // Notify the modified handler that a new plugin was installed.
-        RhinoApp.InvokeOnUiThread((Action)uo);
+        RhinoApp.InvokeOnUiThread((Action)UpdatePackageManager);
       }
       else
         _default.Enabled = true;
@@ -157,7 +157,7 @@ namespace Commands.UI
       _progress.Value = (int)(value * 100);
     }
 
-    protected void uo()
+    protected void UpdatePackageManager()
     {
       // Tells the package list which name and version changed so it can refresh that entry.
       _pmvm.UpdateNewlyInstalledPackage(_name, _version);
@@ -187,16 +187,16 @@ namespace Commands.UI
       // Remove gets no cancellation token, so Cancel during an uninstall closes the dialog without
       // stopping the removal.
       string result = await client.Remove(_name, true);
-      var catchFail = Localization.LocalizeString("Package not removed because it isn't installed.", 32) ?? "";
+      var notInstalledText = Localization.LocalizeString("Package not removed because it isn't installed.", 32) ?? "";
       // A result containing the localized "not installed" text is the one failure case; any other
       // result counts as success and closes the dialog.
-      if (!result.Contains(catchFail))
+      if (!result.Contains(notInstalledText))
       {
         UpdateTextStatus(Localization.LocalizeString("Uninstall finished. Restart Rhino to unload plugin.", 6));
         var timer = new UITimer { Interval = 2 };
         timer.Elapsed += (sn, ev) => { timer.Stop(); Close(true); };
         timer.Start();
-        RhinoApp.InvokeOnUiThread((Action)uo);
+        RhinoApp.InvokeOnUiThread((Action)UpdatePackageManager);
       }
       else
       {

@@ -186,8 +186,7 @@ namespace Commands
     {
       base.CreateCommands();
 
-      string[] names = Assembly.GetManifestResourceNames();
-      foreach (string name in names)
+      foreach (string name in Assembly.GetManifestResourceNames())
       {
         if (name.EndsWith(".py", StringComparison.InvariantCulture))
         {
@@ -277,14 +276,12 @@ namespace Commands
 
       public override System.Drawing.Icon PageIcon(System.Drawing.Size sizeInPixels)
       {
-        var icon = DrawingUtilities.IconFromResource($"{nameof(Commands)}.Resources.test-resolution.ico", sizeInPixels, GetType().Assembly);
-        return icon;
+        return DrawingUtilities.IconFromResource($"{nameof(Commands)}.Resources.test-resolution.ico", sizeInPixels, GetType().Assembly);
       }
 
       public override bool ShouldDisplay(ObjectPropertiesPageEventArgs e)
       {
-        bool debug = Commands.Developer.TestShowTestPropertiesPanels.Instance.Show;
-        return debug;
+        return Commands.Developer.TestShowTestPropertiesPanels.Instance.Show;
       }
 
       public override bool OnActivate(bool active)
@@ -463,8 +460,7 @@ namespace Commands
         var viewModel = doc.RuntimeData.GetValue<NamedSelectionsViewModel>(typeof(NamedSelectionsViewModel), rhinoDoc => new NamedSelectionsViewModel(doc.RuntimeSerialNumber)) ?? new NamedSelectionsViewModel(doc.RuntimeSerialNumber);
         // Non-null is enough here; an empty array gets through this check but WriteDocument then
         // writes nothing.
-        bool shouldCallWriteDocument = viewModel?.ArchiveBytes != null;
-        return shouldCallWriteDocument;
+        return viewModel?.ArchiveBytes != null;
       }
       return false;
     }

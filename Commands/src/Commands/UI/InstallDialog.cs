@@ -154,7 +154,7 @@ namespace Commands.UI
     {
       // Progress arrives as a fraction from 0 to 1 and maps onto MaxValue 100, e.g. 0.42 becomes
       // 42; the cast truncates, so 0.999 shows 99.
-      _progress.Value = (int)(value * 100);
+      _progress.Value = (int)(value * _progress.MaxValue);
     }
 
     protected void UpdatePackageManager()

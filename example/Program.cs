@@ -1,4 +1,4 @@
-// The start: does the host's part. It initialises Eto with the stand-in macOS platform and RhinoMac's
+// Does the host's part: initialises Eto with the stand-in macOS platform and RhinoMac's
 // handlers, loads the Commands plug-in as the host does, and reads commands until Exit.
 using System.Reflection;
 using Eto.Forms;
